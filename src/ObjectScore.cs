@@ -1,0 +1,8 @@
+namespace GALREVAN.Framework.Common;
+
+public class ObjectScore
+{
+	public object Value { get; set; }
+
+	public int Score { get; set; }
+}
