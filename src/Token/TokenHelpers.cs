@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Microsoft.IdentityModel.Tokens;
+using GALREVAN.Framework.Common.Extensions;
 
 namespace GALREVAN.Framework.Common.Token;
 public static class TokenHelpers
@@ -68,7 +69,7 @@ public static class TokenHelpers
 
             if (!string.IsNullOrEmpty(result) && !string.IsNullOrEmpty(keyEncrypt))
             {
-                result = Encrypt.EncryptText(result, keyEncrypt);
+                result = result.EncryptString(keyEncrypt);
             }
             result = Base64UrlEncoder.Encode(result);
             return result;
@@ -86,7 +87,7 @@ public static class TokenHelpers
             token = Base64UrlEncoder.Decode(token);
             if (!string.IsNullOrEmpty(token) && !string.IsNullOrEmpty(keyEncrypt))
             {
-                token = Encrypt.DecryptText(token, keyEncrypt);
+                token = token.DecryptString(keyEncrypt);
             }
 
             token = token.Replace("\0", string.Empty);
@@ -134,7 +135,7 @@ public static class TokenHelpers
 
             if (!string.IsNullOrEmpty(token) && !string.IsNullOrEmpty(keyEncrypt))
             {
-                token = Encrypt.DecryptText(token, keyEncrypt);
+                token = token.DecryptString(keyEncrypt);
             }
 
             token = token.Replace("\0", string.Empty);
@@ -189,7 +190,7 @@ public static class TokenHelpers
 
             if (!string.IsNullOrEmpty(token) && !string.IsNullOrEmpty(encryptKey))
             {
-                token = Encrypt.EncryptText(token, encryptKey);
+                token = token.EncryptString(encryptKey);
             }
             token = Base64UrlEncoder.Encode(token);
             return token;
@@ -207,7 +208,7 @@ public static class TokenHelpers
             token = Base64UrlEncoder.Decode(token);
             if (!string.IsNullOrEmpty(token) && !string.IsNullOrEmpty(keyEncrypt))
             {
-                token = Encrypt.DecryptText(token, keyEncrypt);
+                token = token.DecryptString(keyEncrypt);
             }
 
             token = token.Replace("\0", string.Empty);
