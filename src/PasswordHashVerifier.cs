@@ -13,7 +13,7 @@ public class PasswordHashVerifier
 
     private static string HashPasswordWithSalt(string password, string salt, AlgorithmType algorithmType)
     {
-        using (HashAlgorithm hashAlgorithm = GetHashAlgorithm(algorithmType))
+        using (HashAlgorithm hashAlgorithm = GetHashAlgorithm(algorithmType, Convert.FromBase64String(salt)))
         {
             byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
             byte[] saltBytes = Convert.FromBase64String(salt);
@@ -27,7 +27,7 @@ public class PasswordHashVerifier
         }
     }
 
-    private static HashAlgorithm GetHashAlgorithm(AlgorithmType algorithmType)
+    private static HashAlgorithm GetHashAlgorithm(AlgorithmType algorithmType, byte[] key)
     {
         switch (algorithmType)
         {
@@ -42,15 +42,15 @@ public class PasswordHashVerifier
             case AlgorithmType.SHA512:
                 return SHA512.Create();
             case AlgorithmType.HMACMD5:
-                return new HMACMD5();
+                return new HMACMD5(key);
             case AlgorithmType.HMACSHA1:
-                return new HMACSHA1();
+                return new HMACSHA1(key);
             case AlgorithmType.HMACSHA256:
-                return new HMACSHA256();
+                return new HMACSHA256(key);
             case AlgorithmType.HMACSHA384:
-                return new HMACSHA384();
+                return new HMACSHA384(key);
             case AlgorithmType.HMACSHA512:
-                return new HMACSHA512();
+                return new HMACSHA512(key);
             default:
                 throw new NotSupportedException($"Algorithm type {algorithmType} is not supported.");
         }

@@ -60,7 +60,7 @@ public class SecureQueryString : NameValueCollection
 
 	private string Encrypt(string serializedQueryString)
 	{
-		var unicodeText = Encoding.ASCII.GetBytes(serializedQueryString);
+		var unicodeText = Encoding.UTF8.GetBytes(serializedQueryString);
 		using var aes = TripleDES.Create();
 		using var md5 = MD5.Create();
 
@@ -86,7 +86,7 @@ public class SecureQueryString : NameValueCollection
 
 			// Create a decryptor
 			var decryptor = aes.CreateDecryptor();
-			return Encoding.ASCII.GetString(decryptor.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length));
+			return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length));
 		}
 		catch (CryptographicException)
 		{
@@ -103,7 +103,7 @@ public class SecureQueryString : NameValueCollection
 		var pairStrings = decryptedQueryString.Split('&');
 		foreach (var pairString in pairStrings)
 		{
-			var valueStrings = pairString.Split('=');
+			var valueStrings = pairString.Split('=', 2);
 			if (valueStrings.Length == 2)
 			{
 				Add(valueStrings[0], valueStrings[1]);
@@ -122,6 +122,10 @@ public class SecureQueryString : NameValueCollection
 
 		foreach (var key in AllKeys)
 		{
+			if (key == TimeStampKey)
+			{
+				continue;
+			}
 			stringBuilder.Append(key);
 			stringBuilder.Append('=');
 			stringBuilder.Append(this[key]);

@@ -29,6 +29,7 @@ public static class Security
     public static string GetHashFromFile(string fileName, HashAlgorithm algorithm)
     {
         using (var stream = new BufferedStream(File.OpenRead(fileName), 100000))
+        lock (algorithm)
         {
             return BitConverter.ToString(algorithm.ComputeHash(stream)).Replace("-", String.Empty);
         }
@@ -45,8 +46,9 @@ public static class Security
     {
         bool isCorrect = false;
         using (var stream = new BufferedStream(File.OpenRead(fileName), 100000))
+        lock (algorithm)
         {
-            if (BitConverter.ToString(algorithm.ComputeHash(stream)).Replace("-", String.Empty).SequenceEqual(hashInput))
+            if (BitConverter.ToString(algorithm.ComputeHash(stream)).Replace("-", String.Empty).Equals(hashInput, StringComparison.OrdinalIgnoreCase))
             {
                 isCorrect = true;
             }

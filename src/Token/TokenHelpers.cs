@@ -221,22 +221,24 @@ public static class TokenHelpers
                 {
                     TokenInfo result = new();
 
-                    byte[] levelBytes = new byte[1];
+                    int levelLength = Array.IndexOf(bytes, (byte)'-', 1) - 8;
 
-                    Array.Copy(bytes, 0, levelBytes, 0, 1);
+                    byte[] levelBytes = new byte[levelLength];
+
+                    Array.Copy(bytes, 0, levelBytes, 0, levelLength);
 
                     byte[] objectBytes = new byte[36];
 
-                    Array.Copy(bytes, 1, objectBytes, 0, 36);
+                    Array.Copy(bytes, levelLength, objectBytes, 0, 36);
 
-                    byte[] dateTimeTicksBytes = new byte[bytes.Length - 37];
+                    byte[] dateTimeTicksBytes = new byte[bytes.Length - levelLength - 36];
 
-                    Array.Copy(bytes, 37, dateTimeTicksBytes, 0, bytes.Length - 37);
+                    Array.Copy(bytes, levelLength + 36, dateTimeTicksBytes, 0, bytes.Length - levelLength - 36);
 
                     if (levelBytes != null && objectBytes != null && dateTimeTicksBytes != null)
                     {
                         result.ObjectId = new Guid(Encoding.UTF8.GetString(objectBytes));
-                        result.Level = Convert.ToInt16(Encoding.UTF8.GetString(levelBytes));
+                        result.Level = Convert.ToInt32(Encoding.UTF8.GetString(levelBytes));
                         result.Tick = long.Parse(Encoding.UTF8.GetString(dateTimeTicksBytes));
                         DateTime dateTimeExpired = DateTime.Now;
 

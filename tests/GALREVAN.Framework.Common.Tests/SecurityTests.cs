@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using GALREVAN.Framework.Common.Extensions;
 using Xunit;
 
@@ -27,13 +29,20 @@ public class SecurityTests
     [Fact]
     public void SecureQueryStringGivesPairsBack()
     {
-        var query = new SecureQueryString { ["id"] = "42", ["name"] = "alice" };
+        var query = new SecureQueryString { ["id"] = "42", ["name"] = "Đường phố", ["code"] = "abc==" };
         query.ExpireTime = DateTime.UtcNow.AddMinutes(5);
 
         var result = new SecureQueryString(query.ToString());
 
         Assert.Equal("42", result["id"]);
-        Assert.Equal("alice", result["name"]);
+        Assert.Equal("Đường phố", result["name"]);
+        Assert.Equal("abc==", result["code"]);
+
+        result["page"] = "2";
+        var again = new SecureQueryString(result.ToString());
+
+        Assert.Equal("2", again["page"]);
+        Assert.Equal(query.ExpireTime, again.ExpireTime);
     }
 
     [Fact]
@@ -59,6 +68,7 @@ public class SecurityTests
 
         Assert.True(PasswordHashVerifier.VerifyPasswordHash("p@ssword", hash, salt, AlgorithmType.SHA256));
         Assert.False(PasswordHashVerifier.VerifyPasswordHash("other", hash, salt, AlgorithmType.SHA256));
+        Assert.True(PasswordHashVerifier.VerifyPasswordHash("p@ssword", Convert.ToBase64String(HMACSHA256.HashData(new byte[] { 1, 2, 3, 4 }, combined)), salt, AlgorithmType.HMACSHA256));
         Assert.Throws<NotSupportedException>(() => PasswordHashVerifier.VerifyPasswordHash("p@ssword", hash, salt, (AlgorithmType)99));
     }
 
@@ -74,6 +84,11 @@ public class SecurityTests
             Assert.Equal(expected, Security.GetHashFromFile(file, Security.Algorithms.SHA256));
             Assert.True(Security.VerifyHashFromFile(file, Security.Algorithms.SHA256, expected));
             Assert.False(Security.VerifyHashFromFile(file, Security.Algorithms.SHA256, new string('0', 64)));
+
+            File.WriteAllBytes(file, RandomNumberGenerator.GetBytes(16_000_000));
+            expected = Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(file)));
+            var tasks = Enumerable.Range(0, 4).Select(_ => Task.Factory.StartNew(() => Security.GetHashFromFile(file, Security.Algorithms.SHA256), TaskCreationOptions.LongRunning)).ToArray();
+            Assert.All(tasks, task => Assert.Equal(expected, task.Result));
         }
         finally
         {

@@ -38,6 +38,8 @@ public class TokenHelpersTests
         Assert.Equal(tokenInfo.ObjectId, result.ObjectId);
         Assert.Equal(3, result.Level);
         Assert.Equal(tokenInfo.DateTimeExpired, result.DateTimeExpired);
+        tokenInfo.Level = -12;
+        Assert.Equal(-12, TokenHelpers.GetTokenInfo(TokenHelpers.CreateToken(tokenInfo, Key), Key)?.Level);
         Assert.Null(TokenHelpers.GetTokenInfo("garbled-token", Key));
     }
 }
