@@ -13,10 +13,10 @@ public class PasswordHashVerifier
 
     private static string HashPasswordWithSalt(string password, string salt, AlgorithmType algorithmType)
     {
-        using (HashAlgorithm hashAlgorithm = GetHashAlgorithm(algorithmType, Convert.FromBase64String(salt)))
+        byte[] saltBytes = Convert.FromBase64String(salt);
+        using (HashAlgorithm hashAlgorithm = GetHashAlgorithm(algorithmType, saltBytes))
         {
             byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
-            byte[] saltBytes = Convert.FromBase64String(salt);
 
             byte[] combinedBytes = new byte[passwordBytes.Length + saltBytes.Length];
             passwordBytes.CopyTo(combinedBytes, 0);
