@@ -23,12 +23,12 @@ public static class EncryptDecryptExtensions
 
             var iv = aesAlg.IV;
 
-            var decryptedContent = msEncrypt.ToArray();
+            var encryptedContent = msEncrypt.ToArray();
 
-            var result = new byte[iv.Length + decryptedContent.Length];
+            var result = new byte[iv.Length + encryptedContent.Length];
 
             Buffer.BlockCopy(iv, 0, result, 0, iv.Length);
-            Buffer.BlockCopy(decryptedContent, 0, result, iv.Length, decryptedContent.Length);
+            Buffer.BlockCopy(encryptedContent, 0, result, iv.Length, encryptedContent.Length);
 
             return Convert.ToBase64String(result);
         }
