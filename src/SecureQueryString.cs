@@ -61,14 +61,14 @@ public class SecureQueryString : NameValueCollection
 	private string Encrypt(string serializedQueryString)
 	{
 		var unicodeText = Encoding.UTF8.GetBytes(serializedQueryString);
-		using var aes = TripleDES.Create();
+		using var tripleDes = TripleDES.Create();
 		using var md5 = MD5.Create();
 
-		aes.Key = md5.ComputeHash(Encoding.ASCII.GetBytes(CryptoKey));
-		aes.IV = _iv;
+		tripleDes.Key = md5.ComputeHash(Encoding.ASCII.GetBytes(CryptoKey));
+		tripleDes.IV = _iv;
 
 		// create encoder
-		var transform = aes.CreateEncryptor();
+		var transform = tripleDes.CreateEncryptor();
 
 		return Convert.ToBase64String(transform.TransformFinalBlock(unicodeText, 0, unicodeText.Length));
 	}
@@ -78,14 +78,14 @@ public class SecureQueryString : NameValueCollection
 		try
 		{
 			var encryptedBytes = Convert.FromBase64String(encryptedQueryString);
-			using var aes = TripleDES.Create();
+			using var tripleDes = TripleDES.Create();
 			using var md5 = MD5.Create();
 
-			aes.Key = md5.ComputeHash(Encoding.ASCII.GetBytes(CryptoKey));
-			aes.IV = _iv;
+			tripleDes.Key = md5.ComputeHash(Encoding.ASCII.GetBytes(CryptoKey));
+			tripleDes.IV = _iv;
 
 			// Create a decryptor
-			var decryptor = aes.CreateDecryptor();
+			var decryptor = tripleDes.CreateDecryptor();
 			return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length));
 		}
 		catch (CryptographicException)
