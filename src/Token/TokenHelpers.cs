@@ -17,7 +17,7 @@ public static class TokenHelpers
 
             if (keyBytes != null)
             {
-                result = Convert.ToBase64String(keyBytes.ToArray());
+                result = Convert.ToBase64String(keyBytes);
             }
             result = Base64UrlEncoder.Encode(result);
             return result;
@@ -240,10 +240,7 @@ public static class TokenHelpers
                         result.ObjectId = new Guid(Encoding.UTF8.GetString(objectBytes));
                         result.Level = Convert.ToInt32(Encoding.UTF8.GetString(levelBytes));
                         result.Tick = long.Parse(Encoding.UTF8.GetString(dateTimeTicksBytes));
-                        DateTime dateTimeExpired = DateTime.Now;
-
-                        dateTimeExpired = new DateTime(_unixYear0.Ticks + result.Tick);
-                        result.DateTimeExpired = dateTimeExpired;
+                        result.DateTimeExpired = new DateTime(_unixYear0.Ticks + result.Tick);
                     }
                     return result;
                 }
