@@ -34,7 +34,7 @@ public class DefaultTokenProvider(TokenProviderSettings tokenProviderSettings) :
             _tokenProviderSettings.Issuer,
             _tokenProviderSettings.Audience,
             claims,
-            tokenObject.ValidFrom.HasValue ? tokenObject.ValidFrom.Value : DateTime.Now,
+            validFrom,
             tokenObject.ValidTo.HasValue ? tokenObject.ValidTo.Value : validFrom.AddMinutes(15),
             credentials
         );
@@ -88,14 +88,12 @@ public class DefaultTokenProvider(TokenProviderSettings tokenProviderSettings) :
     private SymmetricSecurityKey BuildSecurityKey()
     {
         string newKey = Generate256BitKeyFromString(_tokenProviderSettings.Key);
-        SymmetricSecurityKey securityKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(newKey));
-        return securityKey;
+        return new SymmetricSecurityKey(Encoding.UTF8.GetBytes(newKey));
     }
 
     private JwtSecurityTokenHandler BuildTokenHandler()
     {
-        JwtSecurityTokenHandler tokenHandler = new JwtSecurityTokenHandler();
-        return tokenHandler;
+        return new JwtSecurityTokenHandler();
     }
 
     private string Generate256BitKeyFromString(string inputString)
