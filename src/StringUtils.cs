@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net.Mail;
 using System.Text.RegularExpressions;
 
@@ -11,7 +10,7 @@ public class StringUtils
     {
         try
         {
-            var m = new MailAddress(input);
+            _ = new MailAddress(input);
             return true;
         }
         catch (FormatException)
@@ -26,8 +25,8 @@ public class StringUtils
             webSiteUrl = "http://" + webSiteUrl;
 
         if (Uri.TryCreate(webSiteUrl, UriKind.Absolute, out Uri? uri))
-            if ((uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
-                if (uri.Host.Replace("www.", "").Split('.').Count() > 1)
+            if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                if (uri.Host.Replace("www.", "").Split('.').Length > 1)
                     if (uri.HostNameType == UriHostNameType.Dns)
                         if (uri.Host.Length > uri.Host.LastIndexOf(".") + 1)
                             return webSiteUrl.Length <= 100;
